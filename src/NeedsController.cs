@@ -1,0 +1,203 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class NeedsController : MonoBehaviour {
+
+    public static NeedsController I;
+
+    public float MinDependValue;
+
+    public event System.Action<int> DepEffect;
+
+    public List<Need> Needs;
+
+    private void Awake()
+    {
+        I = this;
+    }
+
+    public void Init()
+    {
+    }
+
+    public void StartGame()
+    {
+        foreach(var need in Needs)
+        {
+            need.isPlaying = true;
+        }
+    }
+
+    /// <summary>
+    /// With end set the need is reset to its minimum unconditionally; otherwise it is filled only
+    /// in its own room.
+    /// </summary>
+    public void Satisfaction(int need, bool end = false)
+    {
+        if (end)
+        {
+            Needs[need].Satisfaction(true);
+            return;
+        }
+
+        if (need == RoomController.I.CurrentRoom)
+        {
+            bool satisfaction = true;
+            // Every low dependency fires DepEffect, not just the first, and any one blocks the
+            // fill.
+            foreach(var dependNeed in Needs[need].Depends)
+            {
+                if (Needs[dependNeed].CurrentValue < MinDependValue)
+                {
+                    satisfaction = false;
+                    if (DepEffect != null)
+                    {
+                        DepEffect(dependNeed);
+                    }
+                }
+            }
+
+            if (satisfaction)
+            {
+                Needs[need].Satisfaction(false);
+            }
+        }
+    }
+
+    void Start () {
+        StartGame();
+    }
+	
+	/// <summary>
+	/// Each need also calls back into Satisfaction(end: true) from its own Update.
+	/// </summary>
+	void Update () {
+        foreach(var need in Needs)
+        {
+            need.Update();
+        }
+	}
+}
+
+[System.Serializable]
+public class Need{
+    public float greenZone = 80f;
+    public float yellowZone = 30f;
+
+    public bool isSatisfaction;
+
+    public int MinPointValue;
+    public int MaxPointValue;
+
+    public float ChangeSpeed;
+
+    public float CurrentValue;
+    
+    public int NeedId;
+
+    public int[] Depends;
+
+    public bool isPlaying = false;
+    public bool noMoney = false;
+
+    public void Update()
+    {
+        if (isPlaying)
+        {
+            var modifier = 1f;
+            // Above yellowZone the rate comes from Habituation; at or below, from GradualIncrease.
+            if (CurrentValue > yellowZone)
+            {
+                modifier = Habituation();
+            }
+            else
+            {
+                modifier = GradualIncrease();
+            }
+
+            // noMoney doubles the rate; the target is MaxPointValue while isSatisfaction is set,
+            // else MinPointValue.
+            CurrentValue = Mathf.MoveTowards(CurrentValue, isSatisfaction ? MaxPointValue : MinPointValue, ChangeSpeed * Time.deltaTime * (noMoney ? 2 : 1) * modifier);
+
+            NeedsController.I.Satisfaction(NeedId, true);
+            ColorChange();
+        }
+    }
+
+    float GradualIncrease()
+    {
+        var delta = yellowZone;
+        var value = CurrentValue;
+        var increaseValue = 2f;
+        var decreaseValue = 1f;
+        // Grows as the value falls: at value 10 with yellowZone 30, (30 - 10) * 2 / 1 = 40.
+        var finalValue = (delta - value) * increaseValue / decreaseValue;
+        return finalValue;      
+    }
+
+    float Habituation()
+    {
+        var startHabituation = greenZone;
+        var interval = 10f;
+        var modifier = isSatisfaction ? 1f : 0.5f;
+        var time = Time.timeSinceLevelLoad;
+        // Equals 90 - time with the defaults, so the ramp applies only after 80 seconds since
+        // level load; at 85 s it returns 0.5.
+        var elapsedTime = interval - time + startHabituation;
+        
+        return elapsedTime < interval ? elapsedTime / interval : modifier;
+    }
+
+    void ColorChange()
+    {
+        if (CurrentValue > greenZone)
+        {
+            ColorToGreen();
+        }
+        else if (CurrentValue > yellowZone && CurrentValue <= greenZone)
+        {
+            ColorToYellow();
+        }
+        else if (CurrentValue <= yellowZone)
+        {
+            ColorToRed();
+        }
+    }
+
+    void ColorToGreen()
+    {
+        needColor.to = green;
+        needColor.PlayForward();
+    }
+
+    void ColorToYellow()
+    {
+        needColor.to = yellow;
+        needColor.PlayForward();
+    }
+
+    void ColorToRed()
+    {
+        needColor.to = red;
+        needColor.PlayForward();
+    }
+
+    Color green = new Color(0.27f, 1f, 0.1f);
+
+    Color yellow = new Color(1f, 0.85f, 0.1f);
+    Color red = new Color(1f, 0.2f, 0.1f);
+
+    public TweenColor needColor;
+    
+    public void Satisfaction(bool end = false)
+    {
+        if (end)
+        {
+            CurrentValue = MinPointValue;
+        }
+        else
+        {
+            CurrentValue = MaxPointValue;
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+
+public class NeedsUI : MonoBehaviour {
+
+    public UI2DSprite[] NeedsIndicators;
+    public TweenColor[] Deps;
+
+    void OnEnable()
+    {
+    }
+
+    void OnDisable()
+    {
+        NeedsController.I.DepEffect -= OnDepeffect;
+    }
+
+    void Start () {
+
+        // Subscribed in Start but removed in OnDisable, so re-enabling does not resubscribe.
+        NeedsController.I.DepEffect += OnDepeffect;
+    }
+	
+	void Update () {
+        // Assumes at least four needs and indicators, each value on a 0–100 scale.
+        for(int i=0;i<4;i++)
+        {
+            NeedsIndicators[i].fillAmount = NeedsController.I.Needs[i].CurrentValue / 100f;
+        }
+	}
+
+    public void Satis(int need)
+    {
+        NeedsController.I.Satisfaction(need);
+    }
+
+    public void OnDepeffect(int dep)
+    {
+        Deps[dep].ResetToBeginning();
+        Deps[dep].enabled = true;
+        Deps[dep].PlayForward();
+        // One timer stops all dependency effects, not only the one just started.
+        Invoke("OffEffect", 2f);
+    }
+
+    public void OffEffect()
+    {
+        foreach(var st in Deps)
+        {
+            st.enabled = false;
+        }
+    }
+}
