@@ -5,7 +5,7 @@ using UnityEngine;
 /// experience are granted once each satisfaction ends.
 /// </summary>
 [System.Serializable]
-public class Need
+public partial class Need
 {
     public int NeedIndex;
     public float SpendingSpeed;
@@ -78,6 +78,7 @@ public class Need
                     GiveExpAndMoney((int)System.Math.Ceiling(CurrentValue - beforeSatis));
                 }
             }
+            ColorChange();
 
         }
     }

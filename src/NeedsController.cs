@@ -29,8 +29,8 @@ public class NeedsController : MonoBehaviour {
     }
 
     /// <summary>
-    /// With end set the need is reset to its minimum unconditionally; otherwise it is filled only
-    /// in its own room.
+    /// With end set the need's satisfaction ends unconditionally; otherwise it is filled only in
+    /// its own room.
     /// </summary>
     public void Satisfaction(int need, bool end = false)
     {
@@ -69,7 +69,7 @@ public class NeedsController : MonoBehaviour {
     }
 	
 	/// <summary>
-	/// Each need also calls back into Satisfaction(end: true) from its own Update.
+	/// Each need fills, drains and colours its indicator in its own Update.
 	/// </summary>
 	void Update () {
         foreach(var need in Needs)
@@ -79,50 +79,16 @@ public class NeedsController : MonoBehaviour {
 	}
 }
 
-[System.Serializable]
-public class Need{
+public partial class Need{
     public float greenZone = 80f;
     public float yellowZone = 30f;
-
-    public bool isSatisfaction;
 
     public int MinPointValue;
     public int MaxPointValue;
 
     public float ChangeSpeed;
-
-    public float CurrentValue;
     
     public int NeedId;
-
-    public int[] Depends;
-
-    public bool isPlaying = false;
-    public bool noMoney = false;
-
-    public void Update()
-    {
-        if (isPlaying)
-        {
-            var modifier = 1f;
-            // Above yellowZone the rate comes from Habituation; at or below, from GradualIncrease.
-            if (CurrentValue > yellowZone)
-            {
-                modifier = Habituation();
-            }
-            else
-            {
-                modifier = GradualIncrease();
-            }
-
-            // noMoney doubles the rate; the target is MaxPointValue while isSatisfaction is set,
-            // else MinPointValue.
-            CurrentValue = Mathf.MoveTowards(CurrentValue, isSatisfaction ? MaxPointValue : MinPointValue, ChangeSpeed * Time.deltaTime * (noMoney ? 2 : 1) * modifier);
-
-            NeedsController.I.Satisfaction(NeedId, true);
-            ColorChange();
-        }
-    }
 
     float GradualIncrease()
     {
@@ -188,16 +154,4 @@ public class Need{
     Color red = new Color(1f, 0.2f, 0.1f);
 
     public TweenColor needColor;
-    
-    public void Satisfaction(bool end = false)
-    {
-        if (end)
-        {
-            CurrentValue = MinPointValue;
-        }
-        else
-        {
-            CurrentValue = MaxPointValue;
-        }
-    }
 }

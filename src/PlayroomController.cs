@@ -42,8 +42,8 @@ public class PlayroomController : MonoBehaviour
 
     void Update()
     {
-        // While music plays, need 0 is filled only in the playroom and flagged noMoney to double
-        // its rate.
+        // While music plays, need 0 is refilled only in the playroom; the refills are flagged
+        // noMoney, so they arm no reward of their own.
         if (!NeedsController.I.Needs[0].isSatisfaction && end)
         {
             NeedsController.I.Needs[0].noMoney = true;
@@ -51,7 +51,7 @@ public class PlayroomController : MonoBehaviour
         }
         if (!end)
         {
-            // With music off, need 0 is reset to its minimum every frame.
+            // With music off, any satisfaction of need 0 is ended every frame.
             NeedsController.I.Satisfaction(0, true);
         }
     }

@@ -541,3 +541,26 @@ public class RewardedVideoController : MonoBehaviour {
         }
     }
 }
+
+public enum TypeOfLock {
+    Simple,
+    Shop
+}
+
+public enum TypeOfReward {
+    Free,
+    Video
+}
+
+[System.Serializable]
+public class ListOfList {
+    public List<ListItem> listItems;
+}
+
+[System.Serializable]
+public class ListItem {
+    public LockItem lockItem;
+    public bool useMultiplier;
+    public float multiplier;
+    public int price;
+}
