@@ -102,10 +102,10 @@ public class BearAge : MonoBehaviour {
 		BearBehaviour b = BearBehaviour.I;
 		// Hides whichever bear the scene started with before the saved model is shown.
 		b.BearT.gameObject.SetActive(false);
-		b.BearMesh = bearPrefabs [bearType [CurrentLevel]].GetComponentInChildren<SkinnedMeshRenderer>();
-		b.Bear = bearPrefabs [bearType [CurrentLevel]].GetComponent<Animator>();
 		b.BearT = bearPrefabs [bearType [CurrentLevel]].transform;
 		b.BearT.gameObject.SetActive(true);
+		b.BearMesh = bearPrefabs [bearType [CurrentLevel]].GetComponentInChildren<SkinnedMeshRenderer>();
+		b.Bear = bearPrefabs [bearType [CurrentLevel]].GetComponent<Animator>();
 
 
 		RoomController rc = RoomController.I;
