@@ -94,7 +94,7 @@ public static class Program
     static IEnumerable<GameObject> All(GameObject go) =>
         new[] { go }.Concat(Enumerable.Range(0, go.transform.childCount).SelectMany(i => All(go.transform.GetChild(i).gameObject)));
 
-    static GameObject Find(string name) =>
+    public static GameObject Find(string name) =>
         SceneManager.GetActiveScene().GetRootGameObjects().SelectMany(All).FirstOrDefault(go => go.name == name)
             ?? throw new ArgumentException("unknown object " + name);
 

@@ -11,15 +11,15 @@ public static class Scenes
     public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
 
     static readonly string[] SoundNames = { "WardrobeMusic", "KitchenAmbience", "ToiletAmbience", "Dance1", "Dance2",
-        "LevelUp", "Flush", "YawnKid", "YawnJunior", "YawnOld", "Sigh", "Chew1", "Chew2", "Chew3", "Chew4" };
+        "LevelUp", "Flush", "YawnYoung", "YawnAdult", "YawnOld", "Sigh", "Chew1", "Chew2", "Chew3", "Chew4" };
     static readonly string[] Ages = { "Kid", "Junior", "Adult", "Old" };
     static readonly string[] NeedNames = { "Play", "Food", "Toilet", "Sleep" };
 
     // Per slot (hat, shirt, shorts, overall): name, lock type, locked on start, level lock.
     static readonly (string name, TypeOfLock type, bool locked, int level)[][] Clothes = {
         new[] { ("Hat1", TypeOfLock.Simple, false, 0), ("Hat2", TypeOfLock.Shop, true, 0), ("Hat3", TypeOfLock.Shop, true, 0) },
-        new[] { ("Shirt1", TypeOfLock.Simple, false, 0), ("Shirt2", TypeOfLock.Simple, true, 0) },
-        new[] { ("Shorts1", TypeOfLock.Simple, false, 0), ("Shorts2", TypeOfLock.Shop, true, 3) },
+        new[] { ("Shirt1", TypeOfLock.Simple, false, 0), ("Shirt2", TypeOfLock.Simple, true, 0), ("Shirt3", TypeOfLock.Shop, true, 3) },
+        new[] { ("Shorts1", TypeOfLock.Simple, false, 0), ("Shorts2", TypeOfLock.Simple, false, 0) },
         new[] { ("NoOverall", TypeOfLock.Simple, false, 0), ("Overall", TypeOfLock.Simple, false, 0) } };
 
     public static void Register()
