@@ -35,6 +35,7 @@ public abstract class GameScene : IDisposable
     {
         var output = new StringWriter();
         foreach (string command in commands) Program.Run(command, output);
+        Assert.DoesNotContain("error: ", output.ToString());
         return output.ToString();
     }
 
