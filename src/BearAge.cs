@@ -110,6 +110,10 @@ public class BearAge : MonoBehaviour {
 
 		RoomController rc = RoomController.I;
 		rc.Bear = bearPrefabs [bearType [CurrentLevel]].transform;
+		vrselect.CurrentClothes= bearPrefabs [bearType [CurrentLevel]].GetComponent<BearClothes>().clothes;
+		vrselect.NoOverall = vrselect.CurrentClothes[3];
+		if(CurrentLevel > 8)
+			RoomController.I.RoomPositions[3] = BigBearSleepPos;
 		RefreshExp();
 		rvc.currentLevel = CurrentLevel + 1;
 	}

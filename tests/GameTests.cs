@@ -169,6 +169,9 @@ public class GameTests : GameScene
         Assert.Equal("5", BearAge.I.lvlLabel.text);
         Assert.True(Find("JuniorBear").activeInHierarchy);
         Assert.Same(Get<SkinnedMeshRenderer>("JuniorMesh"), BearBehaviour.I.BearMesh);
+        Do("Wardrobe.ShowHideWardrobe", "Wardrobe.ShowOverallSelect", "Wardrobe.SwitchRight", "Wardrobe.ShowOverallSelect");
+        Assert.True(Find("JuniorOverall").activeInHierarchy);
+        Assert.False(Find("JuniorShirt1").activeInHierarchy || Find("JuniorShorts1").activeInHierarchy);
     }
 
     [Fact]
