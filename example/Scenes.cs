@@ -218,8 +218,6 @@ public static class Scenes
         wardrobe.gameContainer = ui.gameObject;
         wardrobe.needsScripts = needs;
         wardrobe.ListOfListOfSelectItems = selectLists;
-        wardrobe.CurrentClothes = (GameObject[])bears[0].GetComponent<BearClothes>().clothes.Clone();
-        wardrobe.NoOverall = wardrobe.CurrentClothes[3];
 
         var menuButton = Add<MenuButton>("MenuButton");
         var map = Add<MapController>("Map", null, false);
