@@ -4,9 +4,12 @@ public class NeedsUI : MonoBehaviour {
 
     public UI2DSprite[] NeedsIndicators;
     public TweenColor[] Deps;
+    bool started;
 
     void OnEnable()
     {
+        // Subscribes again what OnDisable removed; the first subscription is Start's.
+        if (started) NeedsController.I.DepEffect += OnDepeffect;
     }
 
     void OnDisable()
@@ -16,7 +19,7 @@ public class NeedsUI : MonoBehaviour {
 
     void Start () {
 
-        // Subscribed in Start but removed in OnDisable, so re-enabling does not resubscribe.
+        started = true;
         NeedsController.I.DepEffect += OnDepeffect;
     }
 	

@@ -70,6 +70,8 @@ public class GameTests : GameScene
         Assert.False(Get<TweenColor>("SleepDep").enabled);
         Do("wait 2");
         Assert.False(Get<TweenColor>("FoodDep").enabled);
+        Do("Map.OpenHideMap", "Map.OpenHideMap", "NeedsBar.Satis 3", "wait 0.5");
+        Assert.True(Get<TweenColor>("FoodDep").enabled);
     }
 
     [Fact]
