@@ -390,11 +390,12 @@ public class RewardedVideoController : MonoBehaviour {
             CloseShopLockDialog();
             currentLockItem.Buy();
             UpdateCurrencyUI();
-            // The video reward is recounted from the shop items' available flags.
-            CheckForVideoRewardIncrease();
             PlaySound(successSound);
 
             UnlockAllItemsByType();
+            // The video reward is recounted from the shop items' available flags, once the
+            // purchase has unlocked the rest of its list.
+            CheckForVideoRewardIncrease();
         }
         else {
             PlaySound(denySound);

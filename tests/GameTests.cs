@@ -244,6 +244,7 @@ public class GameTests : GameScene
         Assert.Equal(2000, Shop.currency);
         Assert.Equal(1, PlayerPrefs.GetInt("lockitem_" + Get<LockItem>("KidHat2").itemIndex));
         Assert.True(Get<LockItem>("KidHat3").available);
+        Assert.Equal("+3000", Get<UILabel>("RewardAmount").text);
         Assert.False(Find("ShopLock").activeInHierarchy || Find("ShopLockDialog").activeInHierarchy);
         Assert.Equal("heard: Success", Heard());
     }
