@@ -114,6 +114,7 @@ public class BearAge : MonoBehaviour {
 		vrselect.NoOverall = vrselect.CurrentClothes[3];
 		if(CurrentLevel > 8)
 			RoomController.I.RoomPositions[3] = BigBearSleepPos;
+		ChangeToilet();
 		RefreshExp();
 		rvc.currentLevel = CurrentLevel + 1;
 	}
@@ -160,15 +161,16 @@ public class BearAge : MonoBehaviour {
 	}
 
 	public void ChangeToilet(){
-		// Only levels 4 and 9 change the toilet, so toilets needs at least three entries.
+		// Levels 4 to 8 use the second toilet and from level 9 the third, so toilets needs at least
+		// three entries.
 		switch(CurrentLevel){
-			case 4:
+			case >= 4 and < 9:
 				foreach(GameObject g in toilets)
 					g.SetActive(false);
 
 				toilets[1].SetActive(true);
 				break;
-			case 9:
+			case >= 9:
 				foreach(GameObject g in toilets)
 					g.SetActive(false);
 				

@@ -174,6 +174,10 @@ public class GameTests : GameScene
         Do("Wardrobe.ShowHideWardrobe", "Wardrobe.ShowOverallSelect", "Wardrobe.SwitchRight", "Wardrobe.ShowOverallSelect");
         Assert.True(Find("JuniorOverall").activeInHierarchy);
         Assert.False(Find("JuniorShirt1").activeInHierarchy || Find("JuniorShorts1").activeInHierarchy);
+        PlayerPrefs.SetInt("CurLvl", 10);
+        Restart();
+        Do("Rooms.Changeroom2");
+        Assert.Equal(new[] { false, false, true }, BearAge.I.toilets.Select(t => t.activeInHierarchy));
     }
 
     [Fact]
