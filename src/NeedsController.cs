@@ -108,10 +108,10 @@ public partial class Need{
         var modifier = isSatisfaction ? 1f : 0.5f;
         var time = Time.timeSinceLevelLoad;
         // Equals 90 - time with the defaults, so the ramp applies only after 80 seconds since
-        // level load; at 85 s it returns 0.5.
+        // level load; at 85 s it returns 0.5, and from 90 s on 0.
         var elapsedTime = interval - time + startHabituation;
         
-        return elapsedTime < interval ? elapsedTime / interval : modifier;
+        return elapsedTime < interval ? System.Math.Max(elapsedTime, 0f) / interval : modifier;
     }
 
     void ColorChange()
