@@ -135,6 +135,7 @@ public class DorveVikPlayer : MonoBehaviour {
 		
 		tempObj.GetComponent<AudioSource> ().clip = sounds[clip.name];
 		tempObj.GetComponent<AudioSource> ().loop = true;
+		tempObj.GetComponent<AudioSource> ().mute = loopSoundSource.mute;
 		tempObj.GetComponent<AudioSource> ().Play ();
 		
 		// Add throws on a postfix already in use, so that loop must be stopped before it is
@@ -169,6 +170,9 @@ public class DorveVikPlayer : MonoBehaviour {
 	public void MuteSounds (bool flag) { //выключение, включение звуков
 		foreach (AudioSource source in sources) {
 			source.mute = flag;
+		}
+		foreach (GameObject obj in loopObjectsList.Values) {
+			obj.GetComponent<AudioSource> ().mute = flag;
 		}
 		
 		NGUITools.soundVolume = flag ? 0 : 1; 

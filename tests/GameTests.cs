@@ -324,8 +324,9 @@ public class GameTests : GameScene
         Assert.False(DorveVikPlayer.Instance.loopSoundSource.isPlaying);
         Do("wait 0.6");
         Assert.Contains("PlayerLoop: audio Dance1 playing", Do("show"));
-        Do("Player.PlayLoopSound Sigh 0 wind", "Player.MuteSounds true", "Player.SetLoopPitch 2", "Player.SetLoopVolume 0.5");
+        Do("Player.PlayLoopSound Sigh 0 wind", "Player.MuteSounds true", "Player.PlayLoopSound Dance2 0 drums", "Player.SetLoopPitch 2", "Player.SetLoopVolume 0.5");
         Assert.True(DorveVikPlayer.Instance.sources.All(s => s.mute));
+        Assert.True(Get<AudioSource>("LoopSoundObject_wind").mute && Get<AudioSource>("LoopSoundObject_drums").mute);
         Assert.Equal(0, NGUITools.soundVolume);
         Assert.Equal(2, DorveVikPlayer.Instance.loopSoundSource.pitch);
         Assert.Equal(0.5f, Get<AudioSource>("LoopSoundObject_wind").volume);
