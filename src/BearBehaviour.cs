@@ -47,7 +47,7 @@ public class BearBehaviour : MonoBehaviour {
 
 	public void Init(){
 		Bear.transform.rotation = 
-			Quaternion.Euler(Bear.transform.rotation.x, 180f , Bear.transform.rotation.z);
+			Quaternion.Euler(Bear.transform.rotation.eulerAngles.x, 180f , Bear.transform.rotation.eulerAngles.z);
 
 		if(Bear.runtimeAnimatorController != null )
 			Bear.SetInteger ("State" , 0);
@@ -206,7 +206,7 @@ public class BearBehaviour : MonoBehaviour {
 		if(isPee){
 			// Turns the bear to yaw 0 while it empties need 2, then turns it back to 180.
 			BearT.rotation =  Quaternion.Lerp(BearT.rotation , Quaternion.Euler(new Vector3(				    
-				Bear.transform.rotation.x, 0f , Bear.transform.rotation.z)) , Time.deltaTime * 0.9f);
+				Bear.transform.rotation.eulerAngles.x, 0f , Bear.transform.rotation.eulerAngles.z)) , Time.deltaTime * 0.9f);
 			NeedsController.I.Satisfaction(2 , false);
 			if(!NeedsController.I.Needs[2].isSatisfaction){
 				isPee = false;
@@ -216,7 +216,7 @@ public class BearBehaviour : MonoBehaviour {
 			}
 		}else{
 			BearT.rotation =  Quaternion.Lerp(BearT.rotation , Quaternion.Euler(new Vector3(				    
-				Bear.transform.rotation.x, 180f , Bear.transform.rotation.z)) , Time.deltaTime * 0.9f);
+				Bear.transform.rotation.eulerAngles.x, 180f , Bear.transform.rotation.eulerAngles.z)) , Time.deltaTime * 0.9f);
 		}
 
 

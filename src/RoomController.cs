@@ -70,7 +70,7 @@ public class RoomController: MonoBehaviour
     public void RefreshBearPosition()
     {
         Bear.position = RoomPositions[CurrentRoom].position;
-        Bear.rotation = Quaternion.Euler(Bear.transform.rotation.x, 180, Bear.transform.rotation.z);
+        Bear.rotation = Quaternion.Euler(Bear.transform.rotation.eulerAngles.x, 180, Bear.transform.rotation.eulerAngles.z);
     }
     public void Changeroom0()
     {

@@ -130,6 +130,13 @@ namespace UnityEngine
         }
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
+        // The angles that Euler turns back into this rotation, each in degrees from 0 to 360.
+        public Vector3 eulerAngles => new Vector3(
+            Degrees(MathF.Asin(Mathf.Clamp(2 * (w * x - y * z), -1f, 1f))),
+            Degrees(MathF.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y))),
+            Degrees(MathF.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z))));
+        static float Degrees(float radians) => (radians * 180f / Mathf.PI + 360f) % 360f;
+
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
             t = Mathf.Clamp01(t);
