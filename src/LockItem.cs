@@ -41,15 +41,15 @@ public class LockItem : MonoBehaviour {
 
     void OnDisable()
     {
-        // Available items keep their subscription and skip closing the lock UI.
+        // Available items skip closing the lock UI.
         if (!available)
         {
             RVC.CloseLockUI(typeLock);
             RVC.ClearLockItem();
-            if (useGlobalLock)
-            {
-                AdMob.OnRewardedVideoShown -= InitLockItem;
-            }
+        }
+        if (useGlobalLock)
+        {
+            AdMob.OnRewardedVideoShown -= InitLockItem;
         }
     }
 
