@@ -126,6 +126,7 @@ public class DorveVikPlayer : MonoBehaviour {
 	}
 	
 	void CreateLoopObject (AudioClip clip, string postfix) { //создает дополнительный AudioSource
+		StopLoopSound (postfix);
 		GameObject tempObj = new GameObject ();
 		
 		tempObj.transform.parent = transform;
@@ -138,8 +139,7 @@ public class DorveVikPlayer : MonoBehaviour {
 		tempObj.GetComponent<AudioSource> ().mute = loopSoundSource.mute;
 		tempObj.GetComponent<AudioSource> ().Play ();
 		
-		// Add throws on a postfix already in use, so that loop must be stopped before it is
-		// started again.
+		// A loop already playing under this postfix was stopped above, so the new one replaces it.
 		loopObjectsList.Add (postfix, tempObj);
 	}
 	
