@@ -41,7 +41,8 @@ public class NeedsUI : MonoBehaviour {
         Deps[dep].ResetToBeginning();
         Deps[dep].enabled = true;
         Deps[dep].PlayForward();
-        // One timer stops all dependency effects, not only the one just started.
+        // One timer stops all dependency effects, so each new effect restarts it.
+        CancelInvoke("OffEffect");
         Invoke("OffEffect", 2f);
     }
 
