@@ -212,7 +212,7 @@ public class MapController : MonoBehaviour {
         Debug.Log("State3");
         if (mark.GetComponent<TweenAlpha>().onFinished.Count > 0)
         {
-            congratsTween.onFinished.Clear();
+            mark.GetComponent<TweenAlpha>().onFinished.Clear();
         }
         mark.GetComponent<TweenAlpha>().from = 1f;
         mark.GetComponent<TweenAlpha>().to = 0f;
