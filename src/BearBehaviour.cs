@@ -72,7 +72,7 @@ public class BearBehaviour : MonoBehaviour {
 	}
 
 	public void Sleep(){
-		Bear.Play(SleepAnimations[Random.Range(0 , SleepAnimations.Length - 1)]);
+		Bear.Play(SleepAnimations[Random.Range(0 , SleepAnimations.Length)]);
 		Bear.SetInteger ("State" , 2);
 	}
 
