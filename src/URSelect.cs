@@ -53,7 +53,7 @@ public class URSelect : MonoBehaviour {
         list.selectItems[prevIndex].SetActive(false);
         list.selectItems[itemIndex].SetActive(true);
 
-        UpdateWapdrope(clothesIndex, true);
+        UpdateWardrobe(clothesIndex, true);
     }
 
     public void SwitchRight()
@@ -70,13 +70,13 @@ public class URSelect : MonoBehaviour {
         list.selectItems[prevIndex].SetActive(false);
         list.selectItems[itemIndex].SetActive(true);
 
-        UpdateWapdrope(clothesIndex, true);
+        UpdateWardrobe(clothesIndex, true);
     }
 
     public GameObject NoOverall;
     public GameObject[] CurrentClothes;
 
-    private void UpdateWapdrope(int index, bool opening)
+    private void UpdateWardrobe(int index, bool opening)
     {
        switch (index)
         {
@@ -172,7 +172,7 @@ public class URSelect : MonoBehaviour {
         if(!showSel)  //Нажали крестик
         {
             MenuButton.I.state = 0;
-            UpdateWapdrope(clothesIndex, showSel);
+            UpdateWardrobe(clothesIndex, showSel);
             // Only an unlocked item becomes the worn one. A locked choice hides every preview and
             // shows the previous clothes again.
             if (list.selectItems[itemIndex].GetComponent<LockItem>().available)
@@ -225,7 +225,7 @@ public class URSelect : MonoBehaviour {
                 // NoOverall is shown while the overall picker is open.
                 NoOverall.SetActive(true);
             }
-            UpdateWapdrope(clothesIndex, showSel);
+            UpdateWardrobe(clothesIndex, showSel);
         }
         // itemIndex is reset on both opening and closing, so each opening starts from the first
         // item.
