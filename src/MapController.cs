@@ -111,10 +111,10 @@ public class MapController : MonoBehaviour {
         transform.position = new Vector3(transform.position.x, val, transform.position.z);
     }
 
-    void UpdateMarkPosition(int bearType)
+    void UpdateMarkPosition(int level)
     {
         
-        mark.transform.position = markPositions[bearType].position;
+        mark.transform.position = markPositions[level].position;
     }
 
     public void OpenHideMap()
