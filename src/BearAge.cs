@@ -75,8 +75,7 @@ public class BearAge : MonoBehaviour {
 			mapController.OpenHideMap();
 			mapController.Congrats();
 			AudioManager.I.PlaySound(AudioClips.I.sounds[5]);
-			RoomController rc = RoomController.I;
-			rc.Changeroom0();
+			RoomController.I.Changeroom0();
 		}
 		 RefreshExp();
 		Save();
@@ -108,8 +107,7 @@ public class BearAge : MonoBehaviour {
 		b.Bear = bearPrefabs [bearType [CurrentLevel]].GetComponent<Animator>();
 
 
-		RoomController rc = RoomController.I;
-		rc.Bear = bearPrefabs [bearType [CurrentLevel]].transform;
+		RoomController.I.Bear = bearPrefabs [bearType [CurrentLevel]].transform;
 		vrselect.CurrentClothes= bearPrefabs [bearType [CurrentLevel]].GetComponent<BearClothes>().clothes;
 		vrselect.NoOverall = vrselect.CurrentClothes[3];
 		if(CurrentLevel > 8)
