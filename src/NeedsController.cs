@@ -92,13 +92,10 @@ public partial class Need{
 
     float GradualIncrease()
     {
-        var delta = yellowZone;
-        var value = CurrentValue;
         var increaseValue = 2f;
         var decreaseValue = 1f;
         // Grows as the value falls: at value 10 with yellowZone 30, (30 - 10) * 2 / 1 = 40.
-        var finalValue = (delta - value) * increaseValue / decreaseValue;
-        return finalValue;      
+        return (yellowZone - CurrentValue) * increaseValue / decreaseValue;
     }
 
     float Habituation()
