@@ -457,9 +457,7 @@ public class RewardedVideoController : MonoBehaviour {
     /// </summary>
     private static string result = string.Empty;
     static int secs, mins, hours;
-    static float microsecs;
     public static string SecondsToTime(float seconds) {
-        microsecs = seconds - (int)seconds;
         if (seconds > 3600f) {
             hours = (int)seconds / 3600;
             mins = ((int)seconds / 60 - hours * 60);
