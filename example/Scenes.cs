@@ -86,8 +86,8 @@ public static class Scenes
         audio.button = Add<UIButton>("SoundButton", ui);
         audio.button.normalSprite2D = audio.sprites[0];
         var bar = Add<NeedsUI>("NeedsBar", ui);
-        bar.NeedsIndicators = new UI2DSprite[4];
-        bar.Deps = new TweenColor[4];
+        bar.NeedsIndicators = new UI2DSprite[NeedNames.Length];
+        bar.Deps = new TweenColor[NeedNames.Length];
         var levelBar = Add<UI2DSprite>("LevelBar", ui);
         levelBar.sprite2D = Asset<Sprite>("LevelFill");
         levelBar.fillAmount = 0;
@@ -138,7 +138,7 @@ public static class Scenes
         kitchen.grid = Make("Grid", kitchen);
         kitchen.grid.AddComponent<UIGrid>();
         kitchen.foodSprites = new[] { Asset<Sprite>("Apple"), Asset<Sprite>("Honey"), Asset<Sprite>("Cake") };
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < kitchen.foodSprites.Length; i++)
         {
             var food = Add<UI2DSprite>("Food" + (i + 1), kitchen.grid.transform);
             food.sprite2D = kitchen.foodSprites[i];
@@ -162,9 +162,9 @@ public static class Scenes
         rooms.Badroom = bedroom;
         rooms.Kitchen = kitchen;
 
-        var bears = new GameObject[4];
+        var bears = new GameObject[Ages.Length];
         var selectLists = new List<ListOfSelectItems>();
-        for (int b = 0; b < 4; b++)
+        for (int b = 0; b < Ages.Length; b++)
         {
             bears[b] = Make(Ages[b] + "Bear", null, b == 0);
             bears[b].AddComponent<Animator>().runtimeAnimatorController = Asset<RuntimeAnimatorController>("Bear");
@@ -200,7 +200,7 @@ public static class Scenes
         needs.MinDependValue = 20;
         needs.Needs = new List<Need>();
         kitchen.needsController = needs;
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < NeedNames.Length; i++)
         {
             bar.NeedsIndicators[i] = Add<UI2DSprite>(NeedNames[i] + "Need", bar);
             bar.NeedsIndicators[i].sprite2D = Asset<Sprite>(NeedNames[i]);
